@@ -5,11 +5,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Colors;
 using System.Windows.Media.Animation;
-using taltaren.Dictionaries;
 using taltaren;
-using Autodesk.AutoCAD.Internal;
 using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 [assembly: CommandClass(typeof(taltaren.CommandClass))]

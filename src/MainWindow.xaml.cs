@@ -1,6 +1,5 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using BetterFolderBrowserNS;
 using System;
 using System.Data.SQLite; // install-package System.Data.SQLite
 using System.Globalization;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
@@ -504,7 +503,7 @@ namespace taltaren
 
                             if (Math.Abs(dDx - dDx1) < distanceX && Math.Abs(dDy - dDy1) < distanceY)
                             {
-                                Device newDevice = new Device
+                                Device foundDevice = new Device
                                 {
                                     Sysname = autoCadText[i].Text,
                                     Manufacturer = autoCadText[j].Text,
@@ -652,10 +651,10 @@ namespace taltaren
                                     }
                                 }
 
-                                newDevice.INs = GetConnectorsStringFromList(inputConnectors);
-                                newDevice.OUTs = GetConnectorsStringFromList(outputConnectors);
+                                foundDevice.INs = GetConnectorsStringFromList(inputConnectors);
+                                foundDevice.OUTs = GetConnectorsStringFromList(outputConnectors);
 
-                                foundDevices.Add(newDevice);
+                                foundDevices.Add(foundDevice);
                             }
                         }
                     }

@@ -1,0 +1,9 @@
+// Stand-in for AutoCAD's managed API (not AutoCAD): only what taltaren calls, on an in-memory drawing.
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum OpenMode
+    {
+        ForRead,
+        ForWrite
+    }
+}

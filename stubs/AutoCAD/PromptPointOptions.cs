@@ -1,0 +1,13 @@
+// Stand-in for AutoCAD's managed API (not AutoCAD): only what taltaren calls, on an in-memory drawing.
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public class PromptPointOptions
+    {
+        public PromptPointOptions(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for AutoCAD's managed API (not AutoCAD): only what taltaren calls, on an in-memory drawing.
+namespace Autodesk.AutoCAD.Geometry
+{
+    public struct Scale3d
+    {
+        public Scale3d(double factor) : this(factor, factor, factor)
+        {
+        }
+
+        public Scale3d(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for AutoCAD's managed API (not AutoCAD): only what taltaren calls, on an in-memory drawing.
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public class SelectionFilter
+    {
+        public SelectionFilter(TypedValue[] values)
+        {
+            Values = values;
+        }
+
+        internal TypedValue[] Values { get; }
+    }
+}
