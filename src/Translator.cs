@@ -283,7 +283,10 @@ namespace taltaren
                     }
                 }
                 else
+                {
                     newDevice.Model = newDevice.Manufacturer;
+                    modelPoint = manufacturerPoint;
+                }
 
                 acTrans.Commit();
             }
@@ -325,7 +328,7 @@ namespace taltaren
 
             // These are the offsets of the picked sample sysname from its manufacturer (t1, t2)
             // and from its model (t3, t4). The scan looks for the same layout elsewhere. If the
-            // model prompt was skipped, modelPoint keeps its default, the origin.
+            // model prompt was skipped, the model text is the manufacturer's, and so is its point.
             var t1 = sysnamePoint.X - manufacturerPoint.X;
             var t2 = sysnamePoint.Y - manufacturerPoint.Y;
             var t3 = sysnamePoint.X - modelPoint.X;
@@ -575,8 +578,8 @@ namespace taltaren
                                             // Restarting the scan lets the next row be found
                                             // wherever it sits in the list. The loop increment
                                             // runs right after this, so the next pass begins at
-                                            // index 1, not 0.
-                                            l = 0;
+                                            // index 0.
+                                            l = -1;
                                         }
                                     }
 
@@ -600,7 +603,7 @@ namespace taltaren
                                             inputConnectors.Add(connector1);
                                             inP = false;
                                             outP = false;
-                                            l = 0;
+                                            l = -1;
                                         }
                                     }
 
@@ -624,7 +627,7 @@ namespace taltaren
                                             outputConnectors.Add(connector1);
                                             outC = false;
                                             outD = false;
-                                            l = 0;
+                                            l = -1;
                                         }
                                     }
 
@@ -646,7 +649,7 @@ namespace taltaren
                                             outputConnectors.Add(connector1);
                                             outC = false;
                                             outD = false;
-                                            l = 0;
+                                            l = -1;
                                         }
                                     }
                                 }
