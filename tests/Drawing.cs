@@ -31,10 +31,11 @@ namespace taltaren.Tests
         }
 
         /// <summary>
-        /// The texts of one device around its system name at (x, y): manufacturer 6 above, model 3
-        /// above (none where model is null), power, two input rows and one output row below, each
-        /// row a description 10 and a connector 20 from it. The handles are keyed by role; the
-        /// second input connector is drawn first.
+        /// The texts of one device around its system name at (x, y): manufacturer 6 above with the
+        /// power 10 right of it, model 3 above (none where model is null), two input rows to the
+        /// left and one output row to the right below, each row a description 10 and a connector
+        /// 20 from the system name. The handles are keyed by role; the second input connector is
+        /// drawn first.
         /// </summary>
         public static Dictionary<string, string> AddDevice(Document doc, double x, double y, string manufacturer,
             string model, string sysname, bool mText)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
 
@@ -57,8 +58,7 @@ namespace taltaren.Tests
             Assert.Empty(Drawing.References(doc));
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var blockTable = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(doc.Database.BlockTableId,
-                    Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
+                var blockTable = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
                 Assert.False(blockTable.Has("Acme DSP100_01"));
             }
         }
