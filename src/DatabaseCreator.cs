@@ -92,9 +92,9 @@ namespace taltaren
                             var scale = br.ScaleFactors;
                             // Connector stubs are drawn six units long in the block definition.
                             // Scaling by X turns that into a drawing length, for example 6 * 2.5 =
-                            // 15 for a block inserted at scale 2.5. A non-uniform scale with a
-                            // different Y or Z is not allowed for.
-                            var smallLineDelta = 6 * scale.X;
+                            // 15 for a block inserted at scale 2.5, or at -2.5 when mirrored. A
+                            // non-uniform scale with a different Y or Z is not allowed for.
+                            var smallLineDelta = 6 * Math.Abs(scale.X);
                             foreach (var ent in bReferenceObjects)
                             {
                                 if (ent is Autodesk.AutoCAD.DatabaseServices.Line)
@@ -244,6 +244,7 @@ namespace taltaren
                 if (browser.ShowDialog() == DialogResult.OK)
                 {
                     _addressOfBases = browser.SelectedFolder;
+                    var notSaved = new List<string>();
 
                     foreach (var dv in listOfDevices)
                     {
@@ -264,11 +265,12 @@ namespace taltaren
                             if(!CheckIfDeviceExistsInTable(_addressOfBases,dv.Manufacturer,"Devices",dv.Model))
                             InsertDeviceToTable(_addressOfBases, dv.Manufacturer, "Devices", dv);
                         }
-                        catch 
+                        catch (Exception ex)
                         {
+                            notSaved.Add(dv.Manufacturer + " " + dv.Model + ": " + ex.Message);
                         }
                     } 
-                    System.Windows.MessageBox.Show("Done");
+                    System.Windows.MessageBox.Show(notSaved.Count == 0 ? "Done" : "Not saved:\n" + string.Join("\n", notSaved));
                 }
             }
         }
@@ -406,15 +408,15 @@ namespace taltaren
                 // underscore. A block with no attribute definitions throws here.
                 connectorInfo.Layer = ((Autodesk.AutoCAD.DatabaseServices.Entity)attDefs.ElementAt(0)).Layer.Split('_').ElementAt(0);
                 // MODEL is split on spaces: the first word is the manufacturer and the rest is the
-                // model. For example "Acme DSP 200" gives "Acme" and "DSP 200". A one-word MODEL
-                // leaves Model null, and the Substring call below then throws.
+                // model. For example "Acme DSP 200" gives "Acme" and "DSP 200". A one-word or empty
+                // MODEL gives an empty model.
                 connectorInfo.Manufacturer = connectorInfo.FullModel.Split(' ').ElementAt(0);
 
                 for (int i = 1; i < connectorInfo.FullModel.Split(' ').Count(); i++)
                 {
                     connectorInfo.Model += connectorInfo.FullModel.Split(' ').ElementAt(i) + " ";
                 }
-                connectorInfo.Model = connectorInfo.Model.Substring(0, connectorInfo.Model.Length - 1);
+                connectorInfo.Model = connectorInfo.Model?.Substring(0, connectorInfo.Model.Length - 1) ?? "";
 
                 // The bool overload returns the list of hardware options when true and software
                 // options when false.
@@ -532,10 +534,9 @@ namespace taltaren
             var result = CheckTypeOfBlockReference(br);
             if (result == "Device")
             {
-                // The cast to DBText works because AttributeDefinition derives from it. Positions
-                // are transformed by the UCS matrix before measuring distance to the world-space
-                // point, so the ordering assumes the UCS matches the world system.
-                attDefs = attDefs.OrderBy(x => circlePoint.DistanceTo(((Autodesk.AutoCAD.DatabaseServices.DBText)x).Position.TransformBy(ucs2wcs))).ToList();
+                // The cast to DBText works because AttributeDefinition derives from it. The exploded
+                // positions and the point are both in world coordinates, whatever the UCS.
+                attDefs = attDefs.OrderBy(x => circlePoint.DistanceTo(((Autodesk.AutoCAD.DatabaseServices.DBText)x).Position)).ToList();
                 
                 
                 
@@ -543,7 +544,7 @@ namespace taltaren
                 // The description is looked for one drawing unit below the stub. Unlike the stub
                 // length, this offset does not follow the block scale.
                 Point3d newPoint = new Point3d(circlePoint.X, circlePoint.Y - 1, 0);
-                attDefs = attDefs.OrderBy(x => Math.Abs(newPoint.Y - x.Position.TransformBy(ucs2wcs).Y)).ToList();
+                attDefs = attDefs.OrderBy(x => Math.Abs(newPoint.Y - x.Position.Y)).ToList();
                 
                 
                 connectorInfo.Description = ((Autodesk.AutoCAD.DatabaseServices.DBText)attDefs.ElementAt(0)).TextString;
@@ -563,14 +564,14 @@ namespace taltaren
                 {
                     connectorInfo.Model += connectorInfo.FullModel.Split(' ').ElementAt(i) + " ";
                 }
-                connectorInfo.Model = connectorInfo.Model.Substring(0, connectorInfo.Model.Length - 1);
+                connectorInfo.Model = connectorInfo.Model?.Substring(0, connectorInfo.Model.Length - 1) ?? "";
 
                 connectorInfo.HardOptions = GetAttributeReferenceValue(br, true);
                 connectorInfo.SoftOptions = GetAttributeReferenceValue(br, false);
             }
             else if (result == "PP")
             {
-                mTexts = mTexts.OrderBy(x => circlePoint.DistanceTo(x.Location.TransformBy(ucs2wcs))).ToList();
+                mTexts = mTexts.OrderBy(x => circlePoint.DistanceTo(x.Location)).ToList();
                 connectorInfo.Connector = GetAttributeReferenceValue(br, "TYPE");
                 // Panels put their label in the two MText items nearest to the point, joined
                 // without a separator. A panel with fewer than two MText items throws here.
@@ -582,7 +583,7 @@ namespace taltaren
             }
             else if (result == "TP")
             {
-                mTexts = mTexts.OrderBy(x => circlePoint.DistanceTo(x.Location.TransformBy(ucs2wcs))).ToList();
+                mTexts = mTexts.OrderBy(x => circlePoint.DistanceTo(x.Location)).ToList();
                 connectorInfo.Connector = GetAttributeReferenceValue(br, "TYPE");
                 connectorInfo.Description = mTexts.ElementAt(0).Contents + mTexts.ElementAt(1).Contents;
 

@@ -56,12 +56,16 @@ namespace taltaren
             double precisionx2;
             double precisiony2;
 
-            // TryParse's result is ignored. If a box is empty or holds only ".", the out value is
-            // 0, and that 0 is what gets saved.
+            // TryParse's result is ignored. If a box is empty, holds only "." or a zero such as
+            // "0.0", the out value is 0, which becomes 1 as well.
             double.TryParse(PrecisionX1TextBox.Text, NumberStyles.Any, new NumberFormatInfo { NumberDecimalSeparator = "." }, out precisionx1);
             double.TryParse(PrecisionY1TextBox.Text, NumberStyles.Any, new NumberFormatInfo { NumberDecimalSeparator = "." }, out precisiony1);
             double.TryParse(PrecisionX2TextBox.Text, NumberStyles.Any, new NumberFormatInfo { NumberDecimalSeparator = "." }, out precisionx2);
             double.TryParse(PrecisionY2TextBox.Text, NumberStyles.Any, new NumberFormatInfo { NumberDecimalSeparator = "." }, out precisiony2);
+            if (precisionx1 == 0) precisionx1 = 1;
+            if (precisiony1 == 0) precisiony1 = 1;
+            if (precisionx2 == 0) precisionx2 = 1;
+            if (precisiony2 == 0) precisiony2 = 1;
 
             Properties.Settings.Default.X1 = precisionx1;
             Properties.Settings.Default.Y1 = precisiony1;

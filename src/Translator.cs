@@ -151,6 +151,8 @@ namespace taltaren
                 entOpt.AddAllowedClass(typeof(DBText), true);
                 entOpt.AddAllowedClass(typeof(MText), true);
                 PromptEntityResult entRes = ed.GetEntity(entOpt);
+                if (entRes.Status == PromptStatus.Cancel)
+                    return;
                 if (entRes.Status != PromptStatus.None)
                 {
                     try
@@ -550,7 +552,7 @@ namespace taltaren
                                     // horizontalDistance/verticalDistance.
                                     var connectorX = Math.Round(autoCadText[i].Point.X - autoCadText[l].Point.X, 2);
                                     var connectorY = Math.Round(autoCadText[i].Point.Y - autoCadText[l].Point.Y, 2);
-                                    if (Math.Abs(connectorX - inputConnectorConnectorX) < horizontalDistance &&
+                                    if (inConns.Count > 0 && Math.Abs(connectorX - inputConnectorConnectorX) < horizontalDistance &&
                                         Math.Abs(connectorY - inputConnectorConnectorY) < verticalDistance)
                                     {
                                         inC = autoCadText[l].Text;
@@ -587,7 +589,7 @@ namespace taltaren
                                     // Description offsets come from the description's own sample
                                     // offset and pitch. They are tracked apart from the connector
                                     // offsets, so the two columns may have different spacing.
-                                    if (Math.Abs(connectorX - inputConnectorDescriptionX) < horizontalDistance &&
+                                    if (inDesc.Count > 0 && Math.Abs(connectorX - inputConnectorDescriptionX) < horizontalDistance &&
                                         Math.Abs(connectorY - inputConnectorDescriptionY) < verticalDistance)
                                     {
                                         inD = autoCadText[l].Text;
@@ -609,7 +611,7 @@ namespace taltaren
 
                                     // Output rows use the same pairing scheme, with their own
                                     // flags, strings and pitches taken from the OUT samples.
-                                    if (Math.Abs(connectorX - outputConnectorConnectorX) < horizontalDistance &&
+                                    if (outConns.Count > 0 && Math.Abs(connectorX - outputConnectorConnectorX) < horizontalDistance &&
                                         Math.Abs(connectorY - outputConnectorConnectorY) < verticalDistance)
                                     {
                                         outCS = autoCadText[l].Text;
@@ -632,7 +634,7 @@ namespace taltaren
                                     }
 
 
-                                    if (Math.Abs(connectorX - outputConnectorDescriptionX) < horizontalDistance &&
+                                    if (outDesc.Count > 0 && Math.Abs(connectorX - outputConnectorDescriptionX) < horizontalDistance &&
                                         Math.Abs(connectorY - outputConnectorDescriptionY) < verticalDistance)
                                     {
                                         outDS = autoCadText[l].Text;
@@ -686,9 +688,9 @@ namespace taltaren
 
         /// <summary>
         /// Returns the picked DBText/MText items ordered by the top of their extents, highest
-        /// first. This order is what lets the callers pair lists by index. X/Y hold the lower-left
-        /// corner of the extents, not the insertion point. Non-text picks add nothing. A cancelled
-        /// or empty selection returns an empty list.
+        /// first. This order is what lets the callers pair lists by index. X/Y hold the insertion
+        /// point, as the batch scan measures every text from it. Non-text picks add nothing. A
+        /// cancelled or empty selection returns an empty list.
         /// </summary>
         public List<CustomText> SelectTexts(Document doc, Database db, string message)
         {
@@ -723,8 +725,8 @@ namespace taltaren
                             {
                                 var cT = new CustomText
                                 {
-                                    Layer = mtext.Layer, Text = mtext.Text, X = mtext.GeometricExtents.MinPoint.X,
-                                    Y = mtext.GeometricExtents.MinPoint.Y
+                                    Layer = mtext.Layer, Text = mtext.Text, X = mtext.Location.X,
+                                    Y = mtext.Location.Y
                                 };
                                 customTexts.Add(cT);
                             }
@@ -734,8 +736,8 @@ namespace taltaren
                             {
                                 var cT = new CustomText
                                 {
-                                    Layer = dbText.Layer, Text = dbText.TextString, X = dbText.GeometricExtents.MinPoint.X,
-                                    Y = dbText.GeometricExtents.MinPoint.Y
+                                    Layer = dbText.Layer, Text = dbText.TextString, X = dbText.Position.X,
+                                    Y = dbText.Position.Y
                                 };
                                 customTexts.Add(cT);
                             }

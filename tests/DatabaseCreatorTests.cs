@@ -71,6 +71,27 @@ namespace taltaren.Tests
             Assert.False(DatabaseCreator.CheckTypeOfAddSpaceBlockReference(reference));
         }
 
+        [Fact]
+        public void OneWordModelAttributeGivesAnEmptyModel()
+        {
+            Drawing.NewActiveDocument();
+            var reference = DrawDevice();
+            using (var tr = reference.Database.TransactionManager.StartTransaction())
+            {
+                foreach (ObjectId id in reference.AttributeCollection)
+                {
+                    var attribute = (AttributeReference)tr.GetObject(id, OpenMode.ForWrite);
+                    if (attribute.Tag == "MODEL")
+                        attribute.TextString = "Acme";
+                }
+                tr.Commit();
+            }
+
+            var device = DatabaseCreator.GetDeviceInfo(reference);
+            var connector = DatabaseCreator.GetConnectorInfo(reference, reference.Position);
+            Assert.Equal(new[] { "Acme", "", "Acme", "" }, new[] { device.Manufacturer, device.Model, connector.Manufacturer, connector.Model });
+        }
+
         /// <summary>
         /// The block that the translator draws for a device with two inputs and one output.
         /// </summary>

@@ -10,13 +10,15 @@ namespace taltaren.Tests
     /// </summary>
     public class MultipleTranslatorTests
     {
-        [Fact]
-        public void EveryDeviceLaidOutLikeTheSampleBecomesABlockAtItsSystemName()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EveryDeviceLaidOutLikeTheSampleBecomesABlockAtItsSystemName(bool mText)
         {
             var doc = Drawing.NewActiveDocument();
-            var sample = Drawing.AddDevice(doc, 100, 100, "Acme", "DSP100", "DSP-1", false);
-            Drawing.AddDevice(doc, 200, 100, "Acme", "DSP200", "DSP-2", false);
-            Drawing.AddDevice(doc, 300, 100, "Bolt", "AMP1", "AMP-3", false);
+            var sample = Drawing.AddDevice(doc, 100, 100, "Acme", "DSP100", "DSP-1", mText);
+            Drawing.AddDevice(doc, 200, 100, "Acme", "DSP200", "DSP-2", mText);
+            Drawing.AddDevice(doc, 300, 100, "Bolt", "AMP1", "AMP-3", mText);
             PickSample(sample, sample["Model"]);
 
             new Translator(1, 1, 1, 1);
@@ -44,6 +46,22 @@ namespace taltaren.Tests
 
             Assert.Equal(new[] { "Acme DSP100 Acme DSP100", "Acme DSP200 Acme DSP200" },
                 Drawing.References(doc).Select(r => Drawing.Attributes(r)["MODEL"]));
+        }
+
+        [Fact]
+        public void SampleWithoutOutputsGivesDevicesWithoutOutputs()
+        {
+            var doc = Drawing.NewActiveDocument();
+            var sample = Drawing.AddDevice(doc, 100, 100, "Acme", "DSP100", "DSP-1", false);
+            Drawing.AddDevice(doc, 200, 100, "Acme", "DSP200", "DSP-2", false);
+            Drawing.Answer(sample["Manufacturer"], sample["Model"], sample["Sysname"],
+                sample["InDescription1"] + " " + sample["InDescription2"],
+                sample["InConnector1"] + " " + sample["InConnector2"], "", "");
+
+            new Translator(1, 1, 1, 1);
+
+            Assert.Equal(new[] { "IN|IN", "IN|IN" },
+                Drawing.References(doc).Select(r => string.Join("|", Drawing.Rows(r).Select(row => row.Split('|')[0]))));
         }
 
         private static void PickSample(Dictionary<string, string> sample, string model)

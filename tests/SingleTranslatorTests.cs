@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
@@ -54,6 +56,15 @@ namespace taltaren.Tests
             new Translator();
             Drawing.Answer(texts["Manufacturer"], texts["Model"], texts["Sysname"], "", "", "", "", "");
             new Translator();
+            // Cancelled at the power prompt: the insertion point is not asked for.
+            var stdout = Console.Out;
+            var prompts = new StringWriter();
+            Console.SetOut(prompts);
+            Drawing.Answer(texts["Manufacturer"], texts["Model"], texts["Sysname"], "", "", "", "");
+            new Translator();
+            Console.SetOut(stdout);
+
+            Assert.DoesNotContain("Select insertion point", prompts.ToString());
 
             Assert.Empty(Drawing.References(doc));
             using (var tr = doc.Database.TransactionManager.StartTransaction())
